@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BillerLite.Model;
-using BillerLite.Model.Account;
 using System.Data.Entity;
 using BillerLite.Model.Customer;
 

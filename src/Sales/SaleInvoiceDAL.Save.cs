@@ -1,5 +1,4 @@
 using BillerLite.Model;
-using BillerLite.Model.Purchase;
 using BillerLite.Model.Sales;
 using System.Collections.Generic;
 using System.Data.SqlClient;

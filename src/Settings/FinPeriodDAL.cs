@@ -152,7 +152,7 @@ namespace BillerLite.DAL.Settings
                                                         && r1.FinPeriodID == FinPeriodID
                    ).ToList();
                     ReceiptDAL _ReceiptDAL = new ReceiptDAL();
-                    foreach (Model.tblReceipt _Receipt in r_Receipt)
+                    foreach (tblReceipt _Receipt in r_Receipt)
                     {
                         BeforeDeleteValidationResult _DeleteValidation = _ReceiptDAL.ValidateBeforeDelete(_Receipt.ReceiptID);
                         if (!_DeleteValidation.IsValidForDelete)
@@ -166,7 +166,7 @@ namespace BillerLite.DAL.Settings
                     var r_Sale = db.tblSales.Where(r1 => r1.CompanyID == CompanyID
                         && r1.FinPeriodID == FinPeriodID
                     ).ToList();
-                    foreach (Model.tblSale _sale in r_Sale)
+                    foreach (tblSale _sale in r_Sale)
 			        {
                         BeforeDeleteValidationResult _DeleteValidation = _SaleInvoiceDAL.ValidateBeforeDelete(_sale.SaleID);
                         if (!_DeleteValidation.IsValidForDelete)

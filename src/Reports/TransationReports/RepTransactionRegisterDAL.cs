@@ -97,8 +97,8 @@ namespace BillerLite.DAL.Reports.TransationReports
                         // earlier sales 500, earlier receipts 200, giving an opening balance of
                         // 300.
                         decimal BeginningBalance = (db.tblSales.Where(r => r.CustomerID == CustomerID &&
-                                                                                                   r.InvoiceDate < (DateFrom.Value)).Sum(r => r.NetAmt) ?? 0) - (db.tblReceipts.Where(r => r.CustomerID == CustomerID &&
-                                                                                                   r.ReceiptDate < (DateFrom.Value)).Sum(r => r.Amount) ?? 0);
+                                                                                                   r.InvoiceDate < (DateFrom.Value)).Sum(r => (decimal?)r.NetAmt) ?? 0) - (db.tblReceipts.Where(r => r.CustomerID == CustomerID &&
+                                                                                                   r.ReceiptDate < (DateFrom.Value)).Sum(r => (decimal?)r.Amount) ?? 0);
 
                         // A zero opening balance adds no line.
                         if (BeginningBalance != 0)

@@ -1,0 +1,9 @@
+namespace BillerLite.DAL
+{
+    using System;
+    
+    public class tblUser
+    {
+        public long UserID { get; set; }
+    }
+}

@@ -31,5 +31,17 @@ namespace BillerLite.DAL.Tests
             Assert.Contains("already exists", duplicate.ValidationError);
             Assert.Single(dal.GetEditList());
         }
+
+        [Fact]
+        public void RefusesToDeleteAUnitThatAProductUses()
+        {
+            long unitID = dal.SaveNewRecord(new tblUnit { UnitName = "Box" }).PrimeKeyValue;
+            new ProductDAL().SaveNewRecord(new tblProduct { ProductName = "Pen", UnitID = unitID }, null);
+
+            var deleted = dal.DeleteRecord(unitID);
+            Assert.Equal(eExecutionResult.Error, deleted.ExecutionResult);
+            Assert.NotNull(deleted.Exception);
+            Assert.NotNull(dal.FindSaveModelByPrimeKey(unitID));
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace BillerLite.DAL.Receipt
                 }
                 if (IsDuplicateRecord(SaveModel.ReceiptNo, SaveModel.ReceiptID, db) == true)
                 {
-                    Result.ValidationError = "Can not accept duplicate value. The Unit Name is already exists.";
+                    Result.ValidationError = "Can not accept duplicate value. The Receipt No. is already exists.";
                     Result.ExecutionResult = eExecutionResult.ValidationFailed;
                     return Result;
                 }

@@ -25,7 +25,7 @@ namespace BillerLite.DAL.Settings
             {
                 if (SaveModel.CompanyName == "")
                 {
-                    SavingResult.ValidationError = "Can not accept blank value. Please enter Country Name.";
+                    SavingResult.ValidationError = "Can not accept blank value. Please enter Company Name.";
                     SavingResult.ExecutionResult = eExecutionResult.Failure;
                     return SavingResult;
                 }
@@ -44,10 +44,10 @@ namespace BillerLite.DAL.Settings
                     SaveModel.rcdt = DateTime.Now;
                     db.tblCompanies.Add(SaveModel);
                     var FinYr = new tblFinPeriod();
-                    // The period name is the start year followed by "-*", so a company started on
-                    // 15 Aug 2015 gets a first period named "2015-*" that begins on 15 Aug 2015.
+                    // The period name is the start year followed by " - *", so a company started on
+                    // 15 Aug 2015 gets a first period named "2015 - *" that begins on 15 Aug 2015.
                     // The time of day is dropped.
-                    FinYr.FinPeriodName = SaveModel.BusinessStartedFrom.Date.Year.ToString() + "-*";
+                    FinYr.FinPeriodName = SaveModel.BusinessStartedFrom.Date.Year.ToString() + " - *";
                     FinYr.FinPeriodFrom = SaveModel.BusinessStartedFrom.Date;
                     // The period is linked through the navigation property rather than CompanyID.
                     // The new company has no key until SaveChanges, and Entity Framework fills the

@@ -81,13 +81,12 @@ namespace BillerLite.DAL.Tests
                 new List<ProductRateEditModel> { new ProductRateEditModel { PriceListID = priceList, Rate = 10 } }).PrimeKeyValue;
             long customer = new CustomerDAL().SaveNewRecord(new tblCustomer { CustomerName = "Asha", CityID = 1, PriceListID = priceList }).PrimeKeyValue;
             long prefix = new SaleInvoicePrefixDAL().SaveNewRecord(new tblSaleInvoicePrefix { PrefixName = "A" }).PrimeKeyValue;
-            Assert.Equal(eExecutionResult.Success, new SaleInvoiceDAL().SaveNewRecord(new SaleInvoiceSaveModel
-            {
-                Sale = new tblSale { InvoiceNo = 1, InvoiceDate = new DateTime(2024, 2, 1), InvoicePrefixID = prefix, CustomerID = customer, PriceListID = priceList, MemoType = 1, NetAmt = 10 },
-                Products = new List<tblSaleProductDetail> { new tblSaleProductDetail { ProductID = product } },
-                SaleAdditionals = new List<tblSaleAdditional> { new tblSaleAdditional { AdditionaItemID = tax } },
-                DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>(),
-            }).ExecutionResult);
+            var sale = NewSale(1, customer, new DateTime(2024, 2, 1), 10);
+            sale.Sale.InvoicePrefixID = prefix;
+            sale.Sale.PriceListID = priceList;
+            sale.Products.Add(new tblSaleProductDetail { ProductID = product });
+            sale.SaleAdditionals.Add(new tblSaleAdditional { AdditionaItemID = tax });
+            Assert.Equal(eExecutionResult.Success, new SaleInvoiceDAL().SaveNewRecord(sale).ExecutionResult);
             new ReceiptDAL().SaveNewRecord(new tblReceipt { ReceiptNo = 1, ReceiptDate = new DateTime(2024, 2, 2), CustomerID = customer, Amount = 5 });
             LogIn(first);
 

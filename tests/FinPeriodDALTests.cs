@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BillerLite.DAL.Customer;
 using BillerLite.DAL.Receipt;
@@ -80,13 +79,7 @@ namespace BillerLite.DAL.Tests
 
         static void Sale(long invoiceNo, long customerID, decimal netAmt)
         {
-            new SaleInvoiceDAL().SaveNewRecord(new SaleInvoiceSaveModel
-            {
-                Sale = new tblSale { InvoiceNo = invoiceNo, InvoiceDate = DateTime.Today, CustomerID = customerID, MemoType = 1, NetAmt = netAmt },
-                Products = new List<tblSaleProductDetail>(),
-                SaleAdditionals = new List<tblSaleAdditional>(),
-                DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>(),
-            });
+            new SaleInvoiceDAL().SaveNewRecord(NewSale(invoiceNo, customerID, DateTime.Today, netAmt));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using BillerLite.DAL.Customer;
 using BillerLite.DAL.Receipt;
@@ -28,13 +27,7 @@ namespace BillerLite.DAL.Tests
 
         static void Sale(long invoiceNo, long customerID, DateTime date, decimal netAmt)
         {
-            new SaleInvoiceDAL().SaveNewRecord(new SaleInvoiceSaveModel
-            {
-                Sale = new tblSale { InvoiceNo = invoiceNo, InvoiceDate = date, CustomerID = customerID, MemoType = 1, NetAmt = netAmt },
-                Products = new List<tblSaleProductDetail>(),
-                SaleAdditionals = new List<tblSaleAdditional>(),
-                DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>(),
-            });
+            new SaleInvoiceDAL().SaveNewRecord(NewSale(invoiceNo, customerID, date, netAmt));
         }
 
         [Fact]

@@ -27,13 +27,10 @@ namespace BillerLite.DAL.Tests
 
         SaleInvoiceSaveModel Invoice(long invoiceNo, long customerID, decimal netAmt, byte memoType = Taxable, DateTime? date = null, long? prefixID = null)
         {
-            return new SaleInvoiceSaveModel
-            {
-                Sale = new tblSale { InvoiceNo = invoiceNo, InvoiceDate = date ?? new DateTime(2024, 5, 1), InvoicePrefixID = prefixID, CustomerID = customerID, MemoType = memoType, NetAmt = netAmt },
-                Products = new List<tblSaleProductDetail> { new tblSaleProductDetail { ProductID = productID } },
-                SaleAdditionals = new List<tblSaleAdditional>(),
-                DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>(),
-            };
+            var invoice = NewSale(invoiceNo, customerID, date ?? new DateTime(2024, 5, 1), netAmt, memoType);
+            invoice.Sale.InvoicePrefixID = prefixID;
+            invoice.Products.Add(new tblSaleProductDetail { ProductID = productID });
+            return invoice;
         }
 
         [Fact]

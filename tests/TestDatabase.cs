@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using BillerLite.DAL;
+using BillerLite.DAL.Sales;
 using BillerLite.DAL.Settings;
 using BillerLite.Model;
 
@@ -34,6 +36,17 @@ namespace BillerLite.DAL.Tests
         protected static tblCompany NewCompany(string name, DateTime startedFrom)
         {
             return new tblCompany { CompanyName = name, CityID = 1, BusinessStartedFrom = startedFrom };
+        }
+
+        protected static SaleInvoiceSaveModel NewSale(long invoiceNo, long customerID, DateTime date, decimal netAmt, byte memoType = 1)
+        {
+            return new SaleInvoiceSaveModel
+            {
+                Sale = new tblSale { InvoiceNo = invoiceNo, InvoiceDate = date, CustomerID = customerID, MemoType = memoType, NetAmt = netAmt },
+                Products = new List<tblSaleProductDetail>(),
+                SaleAdditionals = new List<tblSaleAdditional>(),
+                DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>(),
+            };
         }
 
         protected static void LogIn(long companyID, string invoiceSeries = null, bool invoicePrefix = false)

@@ -24,12 +24,14 @@ class Program
     {
         string folder = AppContext.BaseDirectory;
         AppDomain.CurrentDomain.SetData("DataDirectory", folder);
-        if (!File.Exists(Path.Combine(folder, "dbBiller.db")))
+        string database = Path.Combine(folder, "dbBiller.db");
+        if (!File.Exists(database))
         {
-            using (var con = new SQLiteConnection("data source=" + Path.Combine(folder, "dbBiller.db")))
+            using (var con = new SQLiteConnection("data source=" + database))
             {
                 con.Open();
-                new SQLiteCommand(File.ReadAllText(Path.Combine(folder, "dbBiller.sql")), con).ExecuteNonQuery();
+                using (var cmd = new SQLiteCommand(File.ReadAllText(Path.Combine(folder, "dbBiller.sql")), con))
+                    cmd.ExecuteNonQuery();
             }
         }
 

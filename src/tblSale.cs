@@ -28,9 +28,6 @@ namespace BillerLite.DAL
         public virtual tblCustomer tblCustomer { get; set; }
         public virtual tblSaleInvoicePrefix tblSaleInvoicePrefix { get; set; }
         public virtual tblTransport tblTransport { get; set; }
-        public virtual tblPriceList tblPriceList { get; set; }
-        public virtual tblCompany tblCompany { get; set; }
-        public virtual tblFinPeriod tblFinPeriod { get; set; }
         public virtual ICollection<tblSaleProductDetail> tblSaleProductDetails { get; set; }
         public virtual ICollection<tblSaleAdditional> tblSaleAdditionals { get; set; }
     }

@@ -14,6 +14,5 @@ namespace BillerLite.DAL
     
         public virtual tblSale tblSale { get; set; }
         public virtual tblProduct tblProduct { get; set; }
-        public virtual tblFinPeriod tblFinPeriod { get; set; }
     }
 }

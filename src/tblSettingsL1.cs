@@ -9,6 +9,5 @@ namespace BillerLite.DAL
         public Nullable<long> CustomerID { get; set; }
     
         public virtual tblCompany tblCompany { get; set; }
-        public virtual tblCustomer tblCustomer { get; set; }
     }
 }

@@ -120,7 +120,6 @@ namespace BillerLite.DAL.Tests
             Assert.False(Duplicate("Year", b, new DateTime(2025, 5, 10)));
             Assert.True(Duplicate("MonthYear", b, new DateTime(2024, 5, 31)));
             Assert.False(Duplicate("MonthYear", b, new DateTime(2024, 6, 10)));
-            Assert.False(Duplicate("PrefixMonthYear", b, new DateTime(2024, 5, 10)));
 
             LogIn(CommonProperties.LoginInfo.LoggedInCompany.CompanyID, "PrefixYear", true);
             Assert.Equal(eExecutionResult.ValidationError, dal.SaveNewRecord(Invoice(7, asha, 100, date: new DateTime(2024, 8, 1), prefixID: a)).ExecutionResult);

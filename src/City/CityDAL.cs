@@ -14,8 +14,6 @@ namespace BillerLite.DAL.City
             {
                 CityID = tblCity.CityID,
                 CityName = tblCity.CityName,
-                StateID = tblCity.StateID,
-                CountryID = tblCity.CountryID,
             };
         }
     }

@@ -12,8 +12,6 @@ namespace BillerLite.Model.Settings
     {
         public long CityID { get; set; }
         public string CityName { get; set; }
-        public long? StateID { get; set; }
-        public long CountryID { get; set; }
     }
 
     public class CompanyDetailViewModel

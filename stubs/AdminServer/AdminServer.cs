@@ -26,7 +26,9 @@ namespace AdminServerStandIn
                         context.Response.StatusCode = (int)HttpStatusCode.Forbidden;
                         context.Response.Close();
                     }
-                    catch (Exception) when (!listener.IsListening) { }
+                    // Closing the listener ends GetContext with an exception, at times while
+                    // IsListening still reads true; the loop then ends on its next test.
+                    catch (Exception) { }
                 }
             }) { IsBackground = true }.Start();
             return listener;

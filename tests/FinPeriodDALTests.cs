@@ -48,6 +48,13 @@ namespace BillerLite.DAL.Tests
         }
 
         [Fact]
+        public void NamesAreUniqueWithinACompanyOnly()
+        {
+            new CompanyDAL().SaveNewRecord(NewCompany("Other Traders", new DateTime(2024, 4, 1)), null);
+            Assert.Equal(eExecutionResult.Success, dal.SaveNewRecord(dal.FindSaveModelByPrimeKey(first), null, null).ExecutionResult);
+        }
+
+        [Fact]
         public void OnlyTheOldestOrNewestPeriodThatIsNotLoggedInMayBeDeleted()
         {
             long second = AddPeriod("2025 - *", new DateTime(2025, 4, 1));

@@ -52,7 +52,7 @@ namespace BillerLite.DAL.Tests
         public void StatementFromADateOpensWithTheEarlierBalance()
         {
             var lines = new RepTransactionRegisterDAL().GenerateReportData(new DateTime(2024, 5, 1), null, asha).Single().Transactions;
-            Assert.StartsWith("Beginning Balance", lines[0].Descr);
+            Assert.Equal("Beginning Balance", lines[0].Descr);
             Assert.Equal((300m, (decimal?)300), (lines[0].Balance, lines[0].AmountSale));
             Assert.Equal(new[] { 400m, 150m }, lines.Skip(1).Select(r => r.Balance));
 

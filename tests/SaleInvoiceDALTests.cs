@@ -48,13 +48,22 @@ namespace BillerLite.DAL.Tests
             Assert.Equal(eExecutionResult.Success, dal.DeleteRecord(saved.PrimeKeyValue).ExecutionResult);
             Assert.Equal(0, customers.GetCustomerBalance(asha));
             Assert.Empty(dal.GetEditList());
+            Assert.Equal(eExecutionResult.ValidationError, dal.DeleteRecord(saved.PrimeKeyValue).ExecutionResult);
         }
 
         [Fact]
-        public void OnlyATaxableInvoiceRaisesTheBalance()
+        public void OnlyATaxableInvoiceMovesABalance()
         {
-            dal.SaveNewRecord(Invoice(1, asha, 400, memoType: 2));
+            long saleID = dal.SaveNewRecord(Invoice(1, asha, 400, memoType: 2)).PrimeKeyValue;
             Assert.Equal(0, customers.GetCustomerBalance(asha));
+
+            var edit = dal.FindSaveModelByPrimeKey(saleID);
+            edit.Sale.CustomerID = ravi;
+            edit.DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>();
+            dal.SaveNewRecord(edit);
+            Assert.Equal((0m, 0m), (customers.GetCustomerBalance(asha), customers.GetCustomerBalance(ravi)));
+            dal.DeleteRecord(saleID);
+            Assert.Equal(0, customers.GetCustomerBalance(ravi));
         }
 
         [Fact]
@@ -96,6 +105,7 @@ namespace BillerLite.DAL.Tests
             var sale = dal.FindSaveModelByPrimeKey(invoice.Sale.SaleID);
             Assert.Equal("A", new SaleInvoicePrefixDAL().FindSaveModelByPrimeKey(sale.Sale.InvoicePrefixID.Value).PrefixName);
             Assert.Equal("Mira", customers.FindSaveModelByPrimeKey(sale.Sale.CustomerID).CustomerName);
+            Assert.Equal(300, customers.GetCustomerBalance(sale.Sale.CustomerID));
             Assert.Equal("Road Lines", new TransportDAL().FindSaveModelByPrimeKey(sale.Sale.TransportID.Value).TransportName);
             var ink = sale.Products.Single(p => p.ProductID != productID).tblProduct;
             Assert.Equal(("Ink", 2L, "0000000002"), (ink.ProductName, ink.PCode, ink.Barcode));

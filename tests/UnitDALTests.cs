@@ -16,6 +16,7 @@ namespace BillerLite.DAL.Tests
             Assert.Equal(eExecutionResult.Success, saved.ExecutionResult);
             Assert.Equal("Box", dal.GetEditList().Single().UnitName);
             Assert.Equal("Box", dal.FindSaveModelByPrimeKey(saved.PrimeKeyValue).UnitName);
+            Assert.True(dal.ValidateBeforeDelete(saved.PrimeKeyValue).IsValidForDelete);
 
             Assert.Equal(eExecutionResult.Success, dal.DeleteRecord(saved.PrimeKeyValue).ExecutionResult);
             Assert.Empty(dal.GetEditList());

@@ -275,13 +275,12 @@ namespace BillerLite.DAL.Customer
                 // Only sales whose MemoType equals this value enter the balance; sales with any
                 // other memo type are ignored.
                 int CreditMemoID = 1;
-                var Sales = db.tblSales.Where(r => r.MemoType == CreditMemoID && r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID && r.FinPeriodID == CommonProperties.LoginInfo.LoggedInFinPeriod.FinPeriodID)
+                var Sales = db.tblSales.Where(r => r.MemoType == CreditMemoID && r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID)
                     .GroupBy(r => r.CustomerID)
                     .Select(gr => new { CustomerID = gr.Key, SaleAmt = gr.Sum(r => r.NetAmt) });
 
-                // Receipts are filtered by neither company nor financial period, so a balance
-                // counts every receipt on record for that customer, while sales count only the
-                // current period.
+                // Neither sales nor receipts are filtered by financial period, so a balance counts
+                // every period, as the saves of sales and receipts keep it.
                 var Receipts = db.tblReceipts
                     .GroupBy(r => r.CustomerID)
                     .Select(gr => new { CustomerID = gr.Key, RecAmt = gr.Sum(r => r.Amount) });

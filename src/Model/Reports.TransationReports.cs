@@ -23,7 +23,7 @@ namespace BillerLite.Model.Reports.TransationReports
         public long TransactionID { get; set; }
         public DateTime TransactionDate { get; set; }
         public string TransactionNoPrefix { get; set; }
-        public long TransactionNo { get; set; }
+        public long? TransactionNo { get; set; }
         public long CustomerID { get; set; }
         public string CustomerName { get; set; }
         public string Descr { get; set; }

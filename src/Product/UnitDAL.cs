@@ -81,8 +81,9 @@ namespace BillerLite.DAL.Product
 
         public BeforeDeleteValidationResult ValidateBeforeDelete(Int64 DeleteID)
         {
-            // Returns an empty result; no usage checks are made before a unit is deleted.
+            // No usage checks are made before a unit is deleted; the message stays empty.
             BeforeDeleteValidationResult res = new BeforeDeleteValidationResult();
+            res.IsValidForDelete = string.IsNullOrWhiteSpace(res.ValidationMessage);
             return res;
         }
 

@@ -186,7 +186,7 @@ namespace BillerLite.DAL.Sales
                 }
 
                 // For a customer created above, CustomerID is now 0, so this lookup finds no
-                // stored row.
+                // stored row; that customer is reached through the sale instead.
                 var dbCustomer = db.tblCustomers.FirstOrDefault(r => r.CustomerID == (SaveModel.Sale.CustomerID));
 
                 if (SaveModel.Sale.SaleID == 0)
@@ -200,6 +200,11 @@ namespace BillerLite.DAL.Sales
                             dbCustomer.BalanceAmt += SaveModel.Sale.NetAmt;
                             db.tblCustomers.Attach(dbCustomer);
                             db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
+                        }
+                        else if (SaveModel.Sale.tblCustomer != null)
+                        {
+                            // Already staged for insert, so it is neither attached nor marked modified.
+                            SaveModel.Sale.tblCustomer.BalanceAmt += SaveModel.Sale.NetAmt;
                         }
                     }
                 }
@@ -229,13 +234,13 @@ namespace BillerLite.DAL.Sales
                             {
                                 // When the customer changes, the old net amount is taken off the
                                 // previous customer and the new net amount is added to the new
-                                // one.
+                                // one, each only when that invoice is taxable.
                                 var dbOldCustomer = db.tblCustomers.FirstOrDefault(r => r.CustomerID == (OldSaleRecord.CustomerID));
-                                dbOldCustomer.BalanceAmt -= OldSaleRecord.NetAmt;
+                                dbOldCustomer.BalanceAmt -= (OldSaleRecord.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? OldSaleRecord.NetAmt : 0;
                                 db.tblCustomers.Attach(dbOldCustomer);
                                 db.Entry(dbOldCustomer).State = System.Data.Entity.EntityState.Modified;
 
-                                dbCustomer.BalanceAmt += SaveModel.Sale.NetAmt;
+                                dbCustomer.BalanceAmt += (SaveModel.Sale.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? SaveModel.Sale.NetAmt : 0;
                                 db.tblCustomers.Attach(dbCustomer);
                                 db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
                             }
@@ -354,6 +359,10 @@ namespace BillerLite.DAL.Sales
                 // The inner overload only stages the removals. Nothing reaches the database until
                 // SaveChanges here.
                 OutResult = DeleteRecord(DeleteID, db);
+                if (!string.IsNullOrWhiteSpace(OutResult.ValidationError))
+                {
+                    return OutResult;
+                }
                 try
                 {
                     db.SaveChanges();
@@ -394,9 +403,9 @@ namespace BillerLite.DAL.Sales
                 return OutResult;
             }
 
-            // The customer balance is reduced by the invoice's net amount before the invoice is
-            // removed.
-            RecordToDelete.tblCustomer.BalanceAmt -= RecordToDelete.NetAmt;
+            // The customer balance is reduced by a taxable invoice's net amount before the invoice
+            // is removed.
+            RecordToDelete.tblCustomer.BalanceAmt -= (RecordToDelete.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? RecordToDelete.NetAmt : 0;
 
             // Child rows are removed explicitly together with the sale.
             db.tblSaleProductDetails.RemoveRange(RecordToDelete.tblSaleProductDetails);

@@ -32,9 +32,8 @@ namespace BillerLite.DAL.Settings
                     r.ExecutionResult = eExecutionResult.Failed;
                     return r;
                 }
-                // The name lookup has no CompanyID filter, so a name used by any company counts as
-                // a duplicate. The record's own ID is excluded, so saving an edit without renaming
-                // passes.
+                // Names are looked up among the logged-in company's periods. The record's own ID is
+                // excluded, so saving an edit without renaming passes.
                 if (IsDuplicateRecord(SaveModel.FinPeriodName, SaveModel.FinPeriodID, db))
                 {
                     r.ValidationError = "Can not accept duplicate value. The Financial Period Name is already exists.";
@@ -350,7 +349,7 @@ namespace BillerLite.DAL.Settings
         }
         public bool IsDuplicateRecord(string FinPeriodName, long ID, dbBillerEntities db)
         {
-            if (db.tblFinPeriods.FirstOrDefault(i => i.FinPeriodName == FinPeriodName && i.FinPeriodID != ID) != null)
+            if (db.tblFinPeriods.FirstOrDefault(i => i.FinPeriodName == FinPeriodName && i.FinPeriodID != ID && i.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID) != null)
             {
                 return true;
             }

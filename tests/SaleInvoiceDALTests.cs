@@ -87,6 +87,17 @@ namespace BillerLite.DAL.Tests
             Assert.Equal(eExecutionResult.Success, dal.SaveNewRecord(edit).ExecutionResult);
             Assert.Equal(0, customers.GetCustomerBalance(asha));
             Assert.Equal(500, customers.GetCustomerBalance(ravi));
+
+            edit = dal.FindSaveModelByPrimeKey(saleID);
+            edit.Sale.CustomerID = -1;
+            (edit.CustomerName, edit.CityID) = ("Mira", 1);
+            edit.Products = new List<tblSaleProductDetail>();
+            edit.DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>();
+            Assert.Equal(eExecutionResult.Success, dal.SaveNewRecord(edit).ExecutionResult);
+            long mira = dal.FindSaveModelByPrimeKey(saleID).Sale.CustomerID;
+            Assert.Equal((0m, 500m), (customers.GetCustomerBalance(ravi), customers.GetCustomerBalance(mira)));
+            dal.DeleteRecord(saleID);
+            Assert.Equal(0, customers.GetCustomerBalance(mira));
         }
 
         [Fact]

@@ -240,9 +240,18 @@ namespace BillerLite.DAL.Sales
                                 db.tblCustomers.Attach(dbOldCustomer);
                                 db.Entry(dbOldCustomer).State = System.Data.Entity.EntityState.Modified;
 
-                                dbCustomer.BalanceAmt += (SaveModel.Sale.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? SaveModel.Sale.NetAmt : 0;
-                                db.tblCustomers.Attach(dbCustomer);
-                                db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
+                                decimal newAmt = (SaveModel.Sale.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? SaveModel.Sale.NetAmt : 0;
+                                if (dbCustomer != null)
+                                {
+                                    dbCustomer.BalanceAmt += newAmt;
+                                    db.tblCustomers.Attach(dbCustomer);
+                                    db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
+                                }
+                                else if (SaveModel.Sale.tblCustomer != null)
+                                {
+                                    // A customer created above is already staged for insert.
+                                    SaveModel.Sale.tblCustomer.BalanceAmt += newAmt;
+                                }
                             }
                         }
                     }

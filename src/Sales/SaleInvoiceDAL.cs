@@ -188,24 +188,28 @@ namespace BillerLite.DAL.Sales
                 // For a customer created above, CustomerID is now 0, so this lookup finds no
                 // stored row; that customer is reached through the sale instead.
                 var dbCustomer = db.tblCustomers.FirstOrDefault(r => r.CustomerID == (SaveModel.Sale.CustomerID));
+                void AddToCustomerBalance(decimal amount)
+                {
+                    if (dbCustomer != null)
+                    {
+                        dbCustomer.BalanceAmt += amount;
+                        db.tblCustomers.Attach(dbCustomer);
+                        db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
+                    }
+                    else if (SaveModel.Sale.tblCustomer != null)
+                    {
+                        // Already staged for insert, so it is neither attached nor marked modified.
+                        SaveModel.Sale.tblCustomer.BalanceAmt += amount;
+                    }
+                }
 
                 if (SaveModel.Sale.SaleID == 0)
                 {
                     if (SaveModel.Sale.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice)
                     {
-                        if (dbCustomer != null)
-                        {
-                            // A new invoice raises the customer balance only when it is a taxable
-                            // invoice.
-                            dbCustomer.BalanceAmt += SaveModel.Sale.NetAmt;
-                            db.tblCustomers.Attach(dbCustomer);
-                            db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
-                        }
-                        else if (SaveModel.Sale.tblCustomer != null)
-                        {
-                            // Already staged for insert, so it is neither attached nor marked modified.
-                            SaveModel.Sale.tblCustomer.BalanceAmt += SaveModel.Sale.NetAmt;
-                        }
+                        // A new invoice raises the customer balance only when it is a taxable
+                        // invoice.
+                        AddToCustomerBalance(SaveModel.Sale.NetAmt);
                     }
                 }
                 else
@@ -240,18 +244,7 @@ namespace BillerLite.DAL.Sales
                                 db.tblCustomers.Attach(dbOldCustomer);
                                 db.Entry(dbOldCustomer).State = System.Data.Entity.EntityState.Modified;
 
-                                decimal newAmt = (SaveModel.Sale.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? SaveModel.Sale.NetAmt : 0;
-                                if (dbCustomer != null)
-                                {
-                                    dbCustomer.BalanceAmt += newAmt;
-                                    db.tblCustomers.Attach(dbCustomer);
-                                    db.Entry(dbCustomer).State = System.Data.Entity.EntityState.Modified;
-                                }
-                                else if (SaveModel.Sale.tblCustomer != null)
-                                {
-                                    // A customer created above is already staged for insert.
-                                    SaveModel.Sale.tblCustomer.BalanceAmt += newAmt;
-                                }
+                                AddToCustomerBalance((SaveModel.Sale.MemoType == (byte)BillerLite.Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice) ? SaveModel.Sale.NetAmt : 0);
                             }
                         }
                     }

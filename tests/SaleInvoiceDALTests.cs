@@ -60,7 +60,8 @@ namespace BillerLite.DAL.Tests
             var edit = dal.FindSaveModelByPrimeKey(saleID);
             edit.Sale.CustomerID = ravi;
             edit.DynamicProducts = new List<SaleInvoiceSaveModel.DynamicProductDetails>();
-            dal.SaveNewRecord(edit);
+            Assert.Equal(eExecutionResult.Success, dal.SaveNewRecord(edit).ExecutionResult);
+            Assert.Single(dal.FindSaveModelByPrimeKey(saleID).Products);
             Assert.Equal((0m, 0m), (customers.GetCustomerBalance(asha), customers.GetCustomerBalance(ravi)));
             dal.DeleteRecord(saleID);
             Assert.Equal(0, customers.GetCustomerBalance(ravi));

@@ -252,6 +252,9 @@ namespace BillerLite.DAL.Sales
 
                 foreach (var detail in SaveModel.Products)
                 {
+                    // A row loaded with the sale was marked removed above; it is kept and updated.
+                    if (db.Entry(detail).State == System.Data.Entity.EntityState.Deleted)
+                        db.Entry(detail).State = System.Data.Entity.EntityState.Modified;
                     // Child rows take their timestamps, company and period from the sale, so all
                     // rows of one invoice stay consistent.
                     detail.tblSale = SaveModel.Sale;
@@ -264,6 +267,9 @@ namespace BillerLite.DAL.Sales
 
                 foreach (var detail in SaveModel.SaleAdditionals)
                 {
+                    // A row loaded with the sale was marked removed above; it is kept and updated.
+                    if (db.Entry(detail).State == System.Data.Entity.EntityState.Deleted)
+                        db.Entry(detail).State = System.Data.Entity.EntityState.Modified;
                     detail.tblSale = SaveModel.Sale;
                     detail.rcdt = SaveModel.Sale.rcdt;
                     detail.redt = SaveModel.Sale.redt;
@@ -330,10 +336,11 @@ namespace BillerLite.DAL.Sales
             {
                 SaleInvoiceSaveModel saveModel = new SaleInvoiceSaveModel();
                 saveModel.Sale = db.tblSales.Find(ID);
-                // The collections are copied to lists while the context is still open, and the
-                // same lists are shared by the sale and the model.
-                saveModel.Sale.tblSaleProductDetails = saveModel.Products = saveModel.Sale.tblSaleProductDetails.ToList();
-                saveModel.Sale.tblSaleAdditionals = saveModel.SaleAdditionals = saveModel.Sale.tblSaleAdditionals.ToList();
+                // The collections are copied to lists while the context is still open; the sale and
+                // the model each get their own list, so removing the sale's stored rows on save
+                // leaves the model's rows to be saved again.
+                saveModel.Sale.tblSaleProductDetails = (saveModel.Products = saveModel.Sale.tblSaleProductDetails.ToList()).ToList();
+                saveModel.Sale.tblSaleAdditionals = (saveModel.SaleAdditionals = saveModel.Sale.tblSaleAdditionals.ToList()).ToList();
                 foreach (var item in saveModel.Sale.tblSaleProductDetails)
                 {
                     // Touching the navigation property forces it to load now. After the context is

@@ -145,17 +145,18 @@ namespace BillerLite.DAL.Settings
                     }
 
 
-                    // Dependent records are removed through each DAL using this same context.
-                    // Nothing reaches the database until the single SaveChanges below, so all
-                    // deletes commit or fail together.
+                    // Dependent records are removed through each DAL using this same context; the
+                    // first child that reports a failure stops the delete with its result. Nothing
+                    // reaches the database until the single SaveChanges below, so all deletes
+                    // commit or fail together.
                     SavingResult subSavingResult = new SavingResult();
                     FinPeriodDAL FinPeriodDAL = new FinPeriodDAL();
                     var FinPeriodList = db.tblFinPeriods.Where(r => r.CompanyID == DeleteID).ToList();
                     foreach (var item in FinPeriodList)
                     {
                         subSavingResult = FinPeriodDAL.DeleteRecord(item, db);
-                        if (SavingResult.ExecutionResult == eExecutionResult.Exception || SavingResult.ExecutionResult == eExecutionResult.Failure)
-                            return SavingResult;
+                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                            return subSavingResult;
                     }
 
                     AdditionalItemMasterDAL AdditionalItemMasterDAL = new AdditionalItemMasterDAL();
@@ -163,8 +164,8 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in AdditionalItemMasterList)
                     {
                         subSavingResult = AdditionalItemMasterDAL.DeleteRecord(item, db);
-                        if (SavingResult.ExecutionResult == eExecutionResult.Exception || SavingResult.ExecutionResult == eExecutionResult.Failure)
-                            return SavingResult;
+                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                            return subSavingResult;
                     }
 
                     SaleInvoicePrefixDAL SaleInvoicePrefixDAL = new SaleInvoicePrefixDAL();
@@ -172,8 +173,8 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in SaleInvoicePrefixList)
                     {
                         subSavingResult = SaleInvoicePrefixDAL.DeleteRecord(item, db);
-                        if (SavingResult.ExecutionResult == eExecutionResult.Exception || SavingResult.ExecutionResult == eExecutionResult.Failure)
-                            return SavingResult;
+                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                            return subSavingResult;
                     }
 
 
@@ -182,8 +183,8 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in CustomerList)
                     {
                         subSavingResult = CustomerDAL.DeleteRecord(item, db);
-                        if (SavingResult.ExecutionResult == eExecutionResult.Exception || SavingResult.ExecutionResult == eExecutionResult.Failure)
-                            return SavingResult;
+                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                            return subSavingResult;
                     }
 
                     ProductDAL ProductDAL = new ProductDAL();
@@ -191,8 +192,8 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in ProductList)
                     {
                         subSavingResult = ProductDAL.DeleteRecord(item, db);
-                        if (SavingResult.ExecutionResult == eExecutionResult.Exception || SavingResult.ExecutionResult == eExecutionResult.Failure)
-                            return SavingResult;
+                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                            return subSavingResult;
                     }
 
                     PriceListDAL PriceListDAL = new PriceListDAL();
@@ -200,8 +201,8 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in PriceListList)
                     {
                         subSavingResult = PriceListDAL.DeleteRecord(item, db);
-                        if (SavingResult.ExecutionResult == eExecutionResult.Exception || SavingResult.ExecutionResult == eExecutionResult.Failure)
-                            return SavingResult;
+                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                            return subSavingResult;
                     }
 
 

@@ -330,9 +330,8 @@ namespace BillerLite.DAL.Settings
         {
             using (dbBillerEntities db = new dbBillerEntities())
             {
-                // No ordering is applied, so "first" is whatever row the database returns first
-                // for the company, not necessarily the earliest.
-                tblFinPeriod _tblFinPeriod = db.tblFinPeriods.FirstOrDefault(r => r.CompanyID == CompanyID);
+                // First by start date, so the earliest period of the company.
+                tblFinPeriod _tblFinPeriod = db.tblFinPeriods.Where(r => r.CompanyID == CompanyID).OrderBy(r => r.FinPeriodFrom).FirstOrDefault();
                 if (_tblFinPeriod == null)
                 {
                     return null;

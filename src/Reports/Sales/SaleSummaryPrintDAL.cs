@@ -16,12 +16,13 @@ namespace BillerLite.DAL.Reports.Sales
             {
 
                 // Null filters are skipped, so all nulls return every sale; one row per distinct
-                // InvoiceDate, including its time part.
+                // InvoiceDate, including its time part, in date order.
                 var data = (from r in context.tblSales
                             where (DateFrom == null || r.InvoiceDate >= DateFrom) &&
                             (DateTo == null || r.InvoiceDate <= DateTo) &&
                             (CustomerID == null || r.CustomerID == CustomerID)
                             group r by r.InvoiceDate into gr
+                            orderby gr.Key
                             select new
                             {
                                 InvoiceDate = gr.Key,

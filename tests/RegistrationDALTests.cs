@@ -25,7 +25,7 @@ namespace BillerLite.DAL.Tests
         public void TheAdminServerRefusesARegistrationAndNothingIsSaved()
         {
             var added = dal.AddRegistration(new tblSoftwareRegistration { EMailID = "a@b.in", Password = "secret", FullName = "Asha" }, "secret");
-            Assert.Equal(eExecutionResult.ValidationFailed, added.ExecutionResult);
+            Assert.Equal(eExecutionResult.ValidationError, added.ExecutionResult);
             Assert.Contains("server is not accepting the registration", added.ValidationError);
             Assert.Null(dal.GetSavedRegistration());
             Assert.False(dal.IsDuplicateRecord("a@b.in", "R-1"));

@@ -20,13 +20,13 @@ namespace BillerLite.DAL.Customer
             if (SaveModel.CustomerName == "")
             {
                 res.ValidationError = "Can not accept blank value. Please enter Customer Name.";
-                res.ExecutionResult = eExecutionResult.ValidateError;
+                res.ExecutionResult = eExecutionResult.ValidationError;
                 return res;
             }
             else if (IsDuplicateRecord(SaveModel.CustomerName, SaveModel.CustomerID, db))
             {
                 res.ValidationError = "Can not accept duplicate value. The Customer Name is already exists.";
-                res.ExecutionResult = eExecutionResult.ValidateError;
+                res.ExecutionResult = eExecutionResult.ValidationError;
                 return res;
             }
             if (SaveModel.CustomerID == 0)
@@ -108,7 +108,7 @@ namespace BillerLite.DAL.Customer
                 res = DeleteRecord(DeleteID, db);
                 // Both validation results, "nothing selected" and "not found", stop here before
                 // SaveChanges.
-                if (res.ExecutionResult == eExecutionResult.ValidateError)
+                if (res.ExecutionResult == eExecutionResult.ValidationError)
                 {
                     return res;
                 }
@@ -139,7 +139,7 @@ namespace BillerLite.DAL.Customer
             {
                 res = new SavingResult();
                 res.ValidationError = "No record selected to delete.";
-                res.ExecutionResult = eExecutionResult.ValidateError;
+                res.ExecutionResult = eExecutionResult.ValidationError;
             }
             return res;
         }
@@ -155,7 +155,7 @@ namespace BillerLite.DAL.Customer
             if (RecordToDelete == null)
             {
                 res.ValidationError = "Selected record not found. May be it has been deleted by another user over network.";
-                res.ExecutionResult = eExecutionResult.ValidateError;
+                res.ExecutionResult = eExecutionResult.ValidationError;
                 return res;
             }
             db.tblCustomers.Remove(RecordToDelete);

@@ -6,14 +6,13 @@ using BillerLite.Model.Settings;
 namespace BillerLite.Model
 {
     /// <summary>
-    /// Outcome of a save or delete. Several DALs spell one outcome differently; those spellings
-    /// share one value. The zero value means no status has been set.
+    /// Outcome of a save or delete. The zero value means no status has been set.
     /// </summary>
     public enum eExecutionResult
     {
-        Success = 1, Sucess = 1, Successful = 1, Successfull = 1,
-        ValidationError = 2, ValidateError = 2, ValidationFailed = 2, FailedDueToValidation = 2,
-        UnSuccess = 3, UnSuccessfull = 3,
+        Success = 1,
+        ValidationError = 2,
+        UnSuccess = 3,
         Error = 4,
         Failure = 5,
         Failed = 6,

@@ -123,7 +123,7 @@ namespace BillerLite.DAL.Product
                 {
                     db.SaveChanges();
                     res.PrimeKeyValue = SaveModel.ProductID;
-                    res.ExecutionResult = eExecutionResult.Sucess;
+                    res.ExecutionResult = eExecutionResult.Success;
                 }
                 catch (System.Exception ex)
                 {
@@ -209,7 +209,7 @@ namespace BillerLite.DAL.Product
                 try
                 {
                     db.SaveChanges();
-                    res.ExecutionResult = eExecutionResult.Sucess;
+                    res.ExecutionResult = eExecutionResult.Success;
                 }
                 catch (System.Exception ex)
                 {

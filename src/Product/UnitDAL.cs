@@ -56,7 +56,7 @@ namespace BillerLite.DAL.Product
                     {
                         db.SaveChanges();
                         res.PrimeKeyValue = SaveModel.UnitID;
-                        res.ExecutionResult = eExecutionResult.Sucess;
+                        res.ExecutionResult = eExecutionResult.Success;
                     }
                     catch (System.Exception ex)
                     {
@@ -110,7 +110,7 @@ namespace BillerLite.DAL.Product
                         // Deleting a unit still used by products fails here and is reported
                         // through Exception, not ValidationError.
                         db.SaveChanges();
-                        res.ExecutionResult = eExecutionResult.Sucess;
+                        res.ExecutionResult = eExecutionResult.Success;
                     }
                     catch (System.Exception ex)
                     {

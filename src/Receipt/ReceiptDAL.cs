@@ -17,13 +17,13 @@ namespace BillerLite.DAL.Receipt
                 if (SaveModel.ReceiptNo == 0)
                 {
                     Result.ValidationError = "Can not accept blank value. Please enter Receipt No.";
-                    Result.ExecutionResult = eExecutionResult.ValidationFailed;
+                    Result.ExecutionResult = eExecutionResult.ValidationError;
                     return Result;
                 }
                 if (IsDuplicateRecord(SaveModel.ReceiptNo, SaveModel.ReceiptID, db) == true)
                 {
                     Result.ValidationError = "Can not accept duplicate value. The Receipt No. is already exists.";
-                    Result.ExecutionResult = eExecutionResult.ValidationFailed;
+                    Result.ExecutionResult = eExecutionResult.ValidationError;
                     return Result;
                 }
                 SaveModel.CompanyID = CommonProperties.LoginInfo.LoggedInCompany.CompanyID;
@@ -124,7 +124,7 @@ namespace BillerLite.DAL.Receipt
             using (var db = new dbBillerEntities())
             {
                 Result = DeleteRecord(DeleteID, db);
-                if (Result.ExecutionResult == eExecutionResult.ValidationFailed)
+                if (Result.ExecutionResult == eExecutionResult.ValidationError)
                 {
                     return Result;
                 }
@@ -166,7 +166,7 @@ namespace BillerLite.DAL.Receipt
             if (RecordToDelete == null)
             {
                 Result.ValidationError = "Selected record not found. May be it has been deleted by another user over network.";
-                Result.ExecutionResult = eExecutionResult.ValidationFailed;
+                Result.ExecutionResult = eExecutionResult.ValidationError;
                 return Result;
             }
             else

@@ -68,7 +68,7 @@ namespace BillerLite.DAL.Registration
             {
                 Result = new SavingResult();
                 Result.ValidationError = "There is something wrong, server is not accepting the registration, please try again or contact your vendor.";
-                Result.ExecutionResult = eExecutionResult.ValidationFailed;
+                Result.ExecutionResult = eExecutionResult.ValidationError;
                 return Result;
             }
 

@@ -62,7 +62,7 @@ namespace BillerLite.DAL.Sales
                     // Read after SaveChanges, so on an insert this holds the key the save
                     // assigned.
                     SResult.PrimeKeyValue = SaveModel.AdditionaItemID;
-                    SResult.ExecutionResult = eExecutionResult.Successful;
+                    SResult.ExecutionResult = eExecutionResult.Success;
                 }
                 catch (Exception e)
                 {
@@ -123,7 +123,7 @@ namespace BillerLite.DAL.Sales
                 try
                 {
                     db.SaveChanges();
-                    SResult.ExecutionResult = eExecutionResult.Successful;
+                    SResult.ExecutionResult = eExecutionResult.Success;
                 }
                 catch (Exception e)
                 {

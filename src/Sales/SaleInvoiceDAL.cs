@@ -22,7 +22,7 @@ namespace BillerLite.DAL.Sales
                 if (SaveModel.Sale.InvoiceNo == 0)
                 {
                     OutResult.ValidationError = "Can not accept blank Invoice No. Please enter Invoice No.";
-                    OutResult.ExecutionResult = eExecutionResult.FailedDueToValidation;
+                    OutResult.ExecutionResult = eExecutionResult.ValidationError;
                     return OutResult;
                 }
                 // This check runs before a new prefix (-1) is created. No stored sale has prefix
@@ -31,7 +31,7 @@ namespace BillerLite.DAL.Sales
                 if (IsDuplicateRecord(SaveModel.Sale.InvoiceNo, SaveModel.Sale.SaleID, db, CommonProperties.LoginInfo.SoftwareSettings.SaleInvoiceSeries, CommonProperties.LoginInfo.SoftwareSettings.SaleInvoicePrefix ? SaveModel.Sale.InvoicePrefixID : null, SaveModel.Sale.InvoiceDate))
                 {
                     OutResult.ValidationError = "Can not accept duplicate value. Invoice No. is already exists.";
-                    OutResult.ExecutionResult = eExecutionResult.FailedDueToValidation;
+                    OutResult.ExecutionResult = eExecutionResult.ValidationError;
                     return OutResult;
                 }
 
@@ -295,11 +295,11 @@ namespace BillerLite.DAL.Sales
                     // SaleID is filled by the database during SaveChanges and is read back only
                     // after it succeeds.
                     OutResult.PrimeKeyValue = SaveModel.Sale.SaleID;
-                    OutResult.ExecutionResult = eExecutionResult.Successfull;
+                    OutResult.ExecutionResult = eExecutionResult.Success;
                 }
                 catch (Exception ex)
                 {
-                    OutResult.ExecutionResult = eExecutionResult.UnSuccessfull;
+                    OutResult.ExecutionResult = eExecutionResult.UnSuccess;
                     OutResult.Exception = ex;
 
                     // Entity Framework wraps database errors in a generic update exception, so the
@@ -375,11 +375,11 @@ namespace BillerLite.DAL.Sales
                 try
                 {
                     db.SaveChanges();
-                    OutResult.ExecutionResult = eExecutionResult.Successfull;
+                    OutResult.ExecutionResult = eExecutionResult.Success;
                 }
                 catch (Exception ex)
                 {
-                    OutResult.ExecutionResult = eExecutionResult.UnSuccessfull;
+                    OutResult.ExecutionResult = eExecutionResult.UnSuccess;
                     OutResult.Exception = ex;
                 }
             }
@@ -408,7 +408,7 @@ namespace BillerLite.DAL.Sales
             if (RecordToDelete == null)
             {
                 OutResult.ValidationError = "Selected record not found. May be it has been deleted by another user over network.";
-                OutResult.ExecutionResult = eExecutionResult.FailedDueToValidation;
+                OutResult.ExecutionResult = eExecutionResult.ValidationError;
                 return OutResult;
             }
 

@@ -130,7 +130,6 @@ namespace BillerLite.DAL.Product
             {
                 outList = (from r in db.tblUnits
                                orderby r.UnitName
-                               orderby r.UnitName
                                select new UnitEditListModel()
                                {
                                    UnitID = r.UnitID,

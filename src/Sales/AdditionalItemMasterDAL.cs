@@ -108,7 +108,6 @@ namespace BillerLite.DAL.Sales
         {
 
             SavingResult SResult = null;
-            SavingResult SApprovalRes = new SavingResult();
 
             using (dbBillerEntities db = new dbBillerEntities())
             {

@@ -31,13 +31,13 @@ namespace BillerLite.DAL.Customer
             }
             if (SaveModel.CustomerID == 0)
             {
-                var c = SaveModel.CustomerNo;
+                var EnteredCustomerNo = SaveModel.CustomerNo;
 
                 // Any number the caller entered is replaced by a generated one; the message below
                 // tells the user only when it differs from what was entered.
                 SaveModel.CustomerNo = GenerateNewCustomerNo();
                 SaveModel.CompanyID = CommonProperties.LoginInfo.LoggedInCompany.CompanyID;
-                if (c != SaveModel.CustomerNo)
+                if (EnteredCustomerNo != SaveModel.CustomerNo)
                 {
                     res.MessageAfterSave = "New generated Customer No. is " + SaveModel.CustomerNo;
                 }
@@ -164,12 +164,12 @@ namespace BillerLite.DAL.Customer
 
         public List<CustomerEditListModel> GetEditList()
         {
-            List<CustomerEditListModel> command;
+            List<CustomerEditListModel> list;
             using (var db = new dbBillerEntities())
             {
                 // The filter and ordering run in the database; only the logged-in company's
                 // customers are listed, ordered by name.
-                command = (from r in db.tblCustomers.Where(r => r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID).OrderBy(r => r.CustomerName)
+                list = (from r in db.tblCustomers.Where(r => r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID).OrderBy(r => r.CustomerName)
                            select new CustomerEditListModel
                            {
                                CustomerID = r.CustomerID,
@@ -188,15 +188,15 @@ namespace BillerLite.DAL.Customer
                            })
                                .ToList();
             }
-            return command;
+            return list;
         }
 
         public List<CustomerLookUpListModel> GetLookUpList()
         {
-            List<CustomerLookUpListModel> command;
+            List<CustomerLookUpListModel> list;
             using (var db = new dbBillerEntities())
             {
-                command = (from r in db.tblCustomers.Where(r => r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID).OrderBy(r => r.CustomerName)
+                list = (from r in db.tblCustomers.Where(r => r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID).OrderBy(r => r.CustomerName)
                            select new CustomerLookUpListModel
                            {
                                CustomerID = r.CustomerID,
@@ -212,7 +212,7 @@ namespace BillerLite.DAL.Customer
                            })
                 .ToList();
             }
-            return command;
+            return list;
         }
 
         public Boolean IsDuplicateRecord(string CustomerName, long ID)
@@ -272,10 +272,9 @@ namespace BillerLite.DAL.Customer
             var res = new SavingResult();
             using (var db = new dbBillerEntities())
             {
-                // Only sales whose MemoType equals this value enter the balance; sales with any
-                // other memo type are ignored.
-                int CreditMemoID = 1;
-                var Sales = db.tblSales.Where(r => r.MemoType == CreditMemoID && r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID)
+                // Only taxable invoices enter the balance; sales with any other memo type are
+                // ignored.
+                var Sales = db.tblSales.Where(r => r.MemoType == (byte)Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice && r.CompanyID == CommonProperties.LoginInfo.LoggedInCompany.CompanyID)
                     .GroupBy(r => r.CustomerID)
                     .Select(gr => new { CustomerID = gr.Key, SaleAmt = gr.Sum(r => r.NetAmt) });
 
@@ -291,12 +290,12 @@ namespace BillerLite.DAL.Customer
                 {
                     // Sales and Receipts are unexecuted queries, so each customer runs two
                     // separate database queries here.
-                    var s = Sales.FirstOrDefault(r => r.CustomerID == Cust.CustomerID);
-                    var c = Receipts.FirstOrDefault(r => r.CustomerID == Cust.CustomerID);
+                    var SaleTotal = Sales.FirstOrDefault(r => r.CustomerID == Cust.CustomerID);
+                    var ReceiptTotal = Receipts.FirstOrDefault(r => r.CustomerID == Cust.CustomerID);
                     // A customer with no sales and no receipts gets a balance of zero; with
                     // receipts but no sales the balance goes negative, e.g. no sales and 500
                     // received gives -500.
-                    Cust.BalanceAmt = (s != null ? s.SaleAmt : 0) - (c != null ? c.RecAmt : 0);
+                    Cust.BalanceAmt = (SaleTotal != null ? SaleTotal.SaleAmt : 0) - (ReceiptTotal != null ? ReceiptTotal.RecAmt : 0);
                     // Cust is already tracked by this context from the query, so Attach leaves it
                     // as it is and setting Modified makes every column be written back.
                     db.tblCustomers.Attach(Cust);

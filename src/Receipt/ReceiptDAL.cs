@@ -147,10 +147,10 @@ namespace BillerLite.DAL.Receipt
 
             if (DeleteID != 0)
             {
-                tblReceipt RecordTo = db.tblReceipts
+                tblReceipt RecordToDelete = db.tblReceipts
                    .FirstOrDefault(r => r.ReceiptID == DeleteID);
 
-                Result = DeleteRecord(RecordTo, db);
+                Result = DeleteRecord(RecordToDelete, db);
             }
             else
             {

@@ -44,8 +44,8 @@ namespace BillerLite.DAL.Sales
                         rcdt = System.DateTime.Now,
                         CompanyID = CommonProperties.LoginInfo.LoggedInCompany.CompanyID
                     };
-                    SaleInvoicePrefixDAL db1 = new SaleInvoicePrefixDAL();
-                    db1.SaveNewRecord(tblSaleInvoicePrefix, db, OutResult);
+                    SaleInvoicePrefixDAL prefixDAL = new SaleInvoicePrefixDAL();
+                    prefixDAL.SaveNewRecord(tblSaleInvoicePrefix, db, OutResult);
                     if (!string.IsNullOrWhiteSpace(OutResult.ValidationError))
                     {
                         return OutResult;
@@ -60,7 +60,7 @@ namespace BillerLite.DAL.Sales
                 //new customer
                 if (SaveModel.Sale.CustomerID == -1)
                 {
-                    CustomerDAL db1 = new CustomerDAL();
+                    CustomerDAL customerDAL = new CustomerDAL();
                     tblCustomer tblCustomer = new tblCustomer()
                     {
                         CustomerName = SaveModel.CustomerName,
@@ -78,7 +78,7 @@ namespace BillerLite.DAL.Sales
                         ServiceTaxNo = "",
                         Website = "",
                     };
-                    OutResult = db1.SaveNewRecord(tblCustomer, db, OutResult);
+                    OutResult = customerDAL.SaveNewRecord(tblCustomer, db, OutResult);
                     if (!string.IsNullOrWhiteSpace(OutResult.ValidationError))
                     {
                         return OutResult;
@@ -92,12 +92,12 @@ namespace BillerLite.DAL.Sales
                 //new transport
                 if (SaveModel.Sale.TransportID == -1)
                 {
-                    TransportDAL db1 = new TransportDAL();
+                    TransportDAL transportDAL = new TransportDAL();
                     tblTransport tblTransport = new tblTransport()
                     {
                         TransportName = SaveModel.TransportName
                     };
-                    OutResult = db1.SaveNewRecord(tblTransport, db, OutResult);
+                    OutResult = transportDAL.SaveNewRecord(tblTransport, db, OutResult);
                     if (!string.IsNullOrWhiteSpace(OutResult.ValidationError))
                     {
                         return OutResult;
@@ -108,13 +108,11 @@ namespace BillerLite.DAL.Sales
                 }
 
 
-                ProductDAL db2 = new ProductDAL();
+                ProductDAL productDAL = new ProductDAL();
                 // Codes come from a single GeneratePCode call and are incremented locally, because
                 // the new products are not saved yet. If it returns 101, three products added on
                 // the fly get 101, 102 and 103.
-                long nextPCode = db2.GeneratePCode();
-                long barCode;
-                string strBarcode;
+                long nextPCode = productDAL.GeneratePCode();
                 foreach (var objDynamicProduct in SaveModel.DynamicProducts)
                 {
                     tblProduct tblProduct = new tblProduct()
@@ -132,13 +130,13 @@ namespace BillerLite.DAL.Sales
                     {
                         // The code is also written back to the model so the caller sees the
                         // assigned value.
-                        tblProduct.PCode = objDynamicProduct.ProductCode = (barCode = nextPCode++);
+                        tblProduct.PCode = objDynamicProduct.ProductCode = nextPCode++;
                     }
 
                     // "New" marks a product whose barcode is to be left empty.
                     if (objDynamicProduct.Barcode == "New")
                     {
-                        tblProduct.Barcode = objDynamicProduct.Barcode = strBarcode = "";
+                        tblProduct.Barcode = objDynamicProduct.Barcode = "";
                     }
 
                     List<Model.Product.ProductRateEditModel> productRateEditModels = new List<Model.Product.ProductRateEditModel>();
@@ -154,7 +152,7 @@ namespace BillerLite.DAL.Sales
                         });
                     }
 
-                    OutResult = db2.SaveNewRecord(tblProduct, db, OutResult, productRateEditModels);
+                    OutResult = productDAL.SaveNewRecord(tblProduct, db, OutResult, productRateEditModels);
                     if (!string.IsNullOrWhiteSpace(OutResult.ValidationError))
                     {
                         return OutResult;
@@ -430,7 +428,7 @@ namespace BillerLite.DAL.Sales
                 var CurrentFinPerID = CommonProperties.LoginInfo.LoggedInFinPeriod.FinPeriodID;
                 // The list covers only the logged-in company and financial period, ordered by date
                 // and then by number.
-                var datd = db.tblSales.Where(r => r.CompanyID == CurrentCompanyID && r.FinPeriodID == CurrentFinPerID).OrderBy(r => r.InvoiceDate).ThenBy(r => r.InvoiceNo).Select(r => new Model.Sales.SaleInvoiceEditListModel()
+                var data = db.tblSales.Where(r => r.CompanyID == CurrentCompanyID && r.FinPeriodID == CurrentFinPerID).OrderBy(r => r.InvoiceDate).ThenBy(r => r.InvoiceNo).Select(r => new Model.Sales.SaleInvoiceEditListModel()
                 {
                     SaleID = r.SaleID,
                     MemoTypeID = (Model.Sales.SaleInvoiceEditListModel.eMemoType)r.MemoType,
@@ -442,9 +440,9 @@ namespace BillerLite.DAL.Sales
                 }).ToList();
                 // The enum name is converted to text after ToList, because the conversion cannot
                 // be translated into a database query.
-                datd.ForEach(r => r.MemoType = r.MemoTypeID.ToString());
+                data.ForEach(r => r.MemoType = r.MemoTypeID.ToString());
 
-                return datd;
+                return data;
             }
         }
         public bool IsDuplicateRecord(long InvoiceNo, long ID, string Series, long? PrefixID, DateTime? InvoiceDate)

@@ -283,11 +283,11 @@ namespace BillerLite.DAL.Settings
         }
         public static CompanyDetailViewModel GetFirstCompany()
         {
-            using (dbBillerEntities DbTaxEntities = new dbBillerEntities())
+            using (dbBillerEntities db = new dbBillerEntities())
             {
                 // No ordering is applied, so which company counts as first is left to the
                 // database.
-                var tblCompany = DbTaxEntities.tblCompanies.FirstOrDefault();
+                var tblCompany = db.tblCompanies.FirstOrDefault();
                 if (tblCompany == null)
                 {
                     return null;
@@ -404,10 +404,10 @@ namespace BillerLite.DAL.Settings
 
         public static int CompanyCount()
         {
-            using (dbBillerEntities DbTaxEntities = new dbBillerEntities())
+            using (dbBillerEntities db = new dbBillerEntities())
             {
                 // Counts every company row, with no filter applied.
-                return DbTaxEntities.tblCompanies.Count();
+                return db.tblCompanies.Count();
             }
         }
     }

@@ -404,17 +404,17 @@ namespace BillerLite.DAL.Settings
 
         #region ====Value Convert Operations====
         /// <summary>
-        /// Ses must not be null. Callers check for null before calling.
+        /// FinPeriod must not be null. Callers check for null before calling.
         /// </summary>
-        public static FinPeriodDetailModel ConvertToDetailModel(tblFinPeriod Ses)
+        public static FinPeriodDetailModel ConvertToDetailModel(tblFinPeriod FinPeriod)
         {
             return new FinPeriodDetailModel()
             {
-                FinPeriodID = Ses.FinPeriodID,
-                FinPeriodName = Ses.FinPeriodName,
-                FinPeriodFrom = Ses.FinPeriodFrom,
-                FinPeriodTo = Ses.FinPeriodTo,
-                CompanyID= Ses.CompanyID,
+                FinPeriodID = FinPeriod.FinPeriodID,
+                FinPeriodName = FinPeriod.FinPeriodName,
+                FinPeriodFrom = FinPeriod.FinPeriodFrom,
+                FinPeriodTo = FinPeriod.FinPeriodTo,
+                CompanyID= FinPeriod.CompanyID,
             };
         }
         #endregion

@@ -23,8 +23,8 @@ namespace BillerLite.DAL.Reports.TransationReports
 
                 if (tbcustomer != null)
                 {
-                    List<RepTransactionRegisterReportModelCustomerHeader> LOGCustomerheader = new List<RepTransactionRegisterReportModelCustomerHeader>();
-                    LOGCustomerheader.Add(new RepTransactionRegisterReportModelCustomerHeader()
+                    List<RepTransactionRegisterReportModelCustomerHeader> CustomerHeaders = new List<RepTransactionRegisterReportModelCustomerHeader>();
+                    CustomerHeaders.Add(new RepTransactionRegisterReportModelCustomerHeader()
                     {
                         Customer = new CustomerPrintDetailModel()
                         {
@@ -131,8 +131,8 @@ namespace BillerLite.DAL.Reports.TransationReports
                     });
 
                     // All lines go under the single header added above.
-                    LOGCustomerheader[0].Transactions = transaction;
-                    return LOGCustomerheader;
+                    CustomerHeaders[0].Transactions = transaction;
+                    return CustomerHeaders;
                 }
                 else
                 {

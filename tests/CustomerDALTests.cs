@@ -52,7 +52,7 @@ namespace BillerLite.DAL.Tests
             long later = periods.SaveNewRecord(new tblFinPeriod { FinPeriodName = "2025 - *", FinPeriodFrom = new DateTime(2025, 4, 1), CompanyID = company }, periods.GetLatestFinPeriod(company), null).PrimeKeyValue;
             using (var db = new dbBillerEntities())
             {
-                db.tblSales.Add(new tblSale { InvoiceNo = 1, InvoiceDate = new DateTime(2025, 5, 1), CustomerID = asha, MemoType = 1, NetAmt = 1000, CompanyID = company, FinPeriodID = later });
+                db.tblSales.Add(new tblSale { InvoiceNo = 1, InvoiceDate = new DateTime(2025, 5, 1), CustomerID = asha, MemoType = (byte)Model.Sales.SaleInvoiceEditListModel.eMemoType.TaxableInvoice, NetAmt = 1000, CompanyID = company, FinPeriodID = later });
                 db.tblSales.Add(new tblSale { InvoiceNo = 2, InvoiceDate = new DateTime(2024, 5, 2), CustomerID = asha, MemoType = 2, NetAmt = 700, CompanyID = company, FinPeriodID = period });
                 db.tblReceipts.Add(new tblReceipt { ReceiptNo = 1, ReceiptDate = new DateTime(2024, 5, 3), CustomerID = asha, Amount = 300, CompanyID = company, FinPeriodID = period });
                 db.tblReceipts.Add(new tblReceipt { ReceiptNo = 2, ReceiptDate = new DateTime(2024, 5, 3), CustomerID = ravi, Amount = 500, CompanyID = company, FinPeriodID = period });

@@ -150,12 +150,13 @@ namespace BillerLite.DAL.Settings
                     // reaches the database until the single SaveChanges below, so all deletes
                     // commit or fail together.
                     SavingResult subSavingResult = new SavingResult();
+                    bool ChildFailed(SavingResult result) => !string.IsNullOrWhiteSpace(result.ValidationError) || result.ExecutionResult == eExecutionResult.Exception || result.ExecutionResult == eExecutionResult.Failure;
                     FinPeriodDAL FinPeriodDAL = new FinPeriodDAL();
                     var FinPeriodList = db.tblFinPeriods.Where(r => r.CompanyID == DeleteID).ToList();
                     foreach (var item in FinPeriodList)
                     {
                         subSavingResult = FinPeriodDAL.DeleteRecord(item, db);
-                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                        if (ChildFailed(subSavingResult))
                             return subSavingResult;
                     }
 
@@ -164,7 +165,7 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in AdditionalItemMasterList)
                     {
                         subSavingResult = AdditionalItemMasterDAL.DeleteRecord(item, db);
-                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                        if (ChildFailed(subSavingResult))
                             return subSavingResult;
                     }
 
@@ -173,7 +174,7 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in SaleInvoicePrefixList)
                     {
                         subSavingResult = SaleInvoicePrefixDAL.DeleteRecord(item, db);
-                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                        if (ChildFailed(subSavingResult))
                             return subSavingResult;
                     }
 
@@ -183,7 +184,7 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in CustomerList)
                     {
                         subSavingResult = CustomerDAL.DeleteRecord(item, db);
-                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                        if (ChildFailed(subSavingResult))
                             return subSavingResult;
                     }
 
@@ -192,7 +193,7 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in ProductList)
                     {
                         subSavingResult = ProductDAL.DeleteRecord(item, db);
-                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                        if (ChildFailed(subSavingResult))
                             return subSavingResult;
                     }
 
@@ -201,7 +202,7 @@ namespace BillerLite.DAL.Settings
                     foreach (var item in PriceListList)
                     {
                         subSavingResult = PriceListDAL.DeleteRecord(item, db);
-                        if (!string.IsNullOrWhiteSpace(subSavingResult.ValidationError) || subSavingResult.ExecutionResult == eExecutionResult.Exception || subSavingResult.ExecutionResult == eExecutionResult.Failure)
+                        if (ChildFailed(subSavingResult))
                             return subSavingResult;
                     }
 
